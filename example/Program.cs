@@ -93,7 +93,7 @@ public static class Host
                 Input.ReleaseKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
                 break;
             case "wait":
-                for (float t = 0f; t < float.Parse(rest, CultureInfo.InvariantCulture) && !Application.quitting; t += Step)
+                for (int i = 0; i < Math.Ceiling(double.Parse(rest, CultureInfo.InvariantCulture) / Step) && !Application.quitting; i++)
                 {
                     SceneManager.RunFrame(Step);
                 }
@@ -410,15 +410,15 @@ public static class Host
         });
         SceneManager.Register("Play5_Scene", () =>
         {
-            GameObject canvas = Canvas(bgm);
-            Obj("Panel_Background", canvas);
-            Board<SinglePlay5>(null, canvas, canvas).text_Level = Label("Text_Level", canvas, "");
-            SingleButton play = canvas.AddComponent<SingleButton>();
-            play.button_Back = Btn("Back", canvas);
-            play.button_Cancel = Btn("Cancel", canvas);
-            play.button_Clear = Btn("Clear", canvas);
-            play.button_Answer = Btn("Answer", canvas);
-            play.t_Time = Label("Time", canvas, "");
+            // The play panel, which the answer replaces.
+            GameObject panel = Obj("Panel_Background", Canvas(bgm));
+            Board<SinglePlay5>(null, panel, panel).text_Level = Label("Text_Level", panel, "");
+            SingleButton play = panel.AddComponent<SingleButton>();
+            play.button_Back = Btn("Back", panel);
+            play.button_Cancel = Btn("Cancel", panel);
+            play.button_Clear = Btn("Clear", panel);
+            play.button_Answer = Btn("Answer", panel);
+            play.t_Time = Label("Time", panel, "");
         });
         SceneManager.Register("InitPosition", () =>
         {
@@ -456,15 +456,14 @@ public static class Host
         });
         SceneManager.Register("CustomizePlay5", () =>
         {
-            GameObject canvas = Canvas(bgm);
-            Obj("Panel_Background", canvas);
-            Board<CustomizePlay5>(null, canvas, canvas).gameObject.AddComponent<BmobUnity>();
-            CustomizeButton play = canvas.AddComponent<CustomizeButton>();
-            play.button_Back = Btn("Back", canvas);
-            play.button_Cancel = Btn("Cancel", canvas);
-            play.button_Clear = Btn("Clear", canvas);
-            play.button_Answer = Btn("Answer", canvas);
-            play.t_Time = Label("Time", canvas, "");
+            GameObject panel = Obj("Panel_Background", Canvas(bgm));
+            Board<CustomizePlay5>(null, panel, panel).gameObject.AddComponent<BmobUnity>();
+            CustomizeButton play = panel.AddComponent<CustomizeButton>();
+            play.button_Back = Btn("Back", panel);
+            play.button_Cancel = Btn("Cancel", panel);
+            play.button_Clear = Btn("Clear", panel);
+            play.button_Answer = Btn("Answer", panel);
+            play.t_Time = Label("Time", panel, "");
         });
     }
 }

@@ -166,7 +166,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
                             // 不可以下子
                             upChess(i);
                         }
-
+                        else
                         // 记录棋谱
                         Chesslogic5.recordChessManual(i);
                     }

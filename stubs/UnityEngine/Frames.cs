@@ -18,7 +18,8 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float due, repeat;
+            public double due;
+            public float repeat;
         }
 
         public static void print(object message)
@@ -33,7 +34,7 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            timers.Add(new Timer { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
+            timers.Add(new Timer { owner = this, method = methodName, due = Time.now + time, repeat = repeatRate });
         }
 
         public void CancelInvoke()
@@ -70,7 +71,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get; internal set; }
+        internal static double now;
         public static int frameCount { get; internal set; }
     }
 
@@ -171,7 +172,7 @@ namespace UnityEngine.SceneManagement
         public static void RunFrame(float deltaTime)
         {
             Time.frameCount++;
-            Time.time += deltaTime;
+            Time.now += deltaTime;
             List<MonoBehaviour> fresh;
             while ((fresh = MonoBehaviour.all.FindAll(b => !b.started && b.gameObject.isLive)).Count > 0)
             {
@@ -190,7 +191,7 @@ namespace UnityEngine.SceneManagement
             }
             foreach (MonoBehaviour.Timer t in MonoBehaviour.timers.ToArray())
             {
-                if (t.due <= Time.time && MonoBehaviour.timers.Contains(t))
+                if (t.due <= Time.now && MonoBehaviour.timers.Contains(t))
                 {
                     if (t.repeat > 0f && t.owner.gameObject.isLive)
                     {
