@@ -25,7 +25,14 @@ public static class Host
         string line;
         while (!Application.quitting && (line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            Console.Write(Do(line));
+            try
+            {
+                Console.Write(Do(line));
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException)
+            {
+                Console.WriteLine("cannot do: " + line);
+            }
         }
         if (Application.quitting)
         {

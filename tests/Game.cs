@@ -1,4 +1,5 @@
 // Starts the game through the host as a new player would, and reads what the screen shows.
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -32,18 +33,11 @@ static class Game
         return string.Concat(commands.Select(Host.Do));
     }
 
-    // Opens a scene directly, as a test may to begin behind a gate.
-    public static void Open(string scene)
-    {
-        Application.LoadLevel(scene);
-        Host.Do("wait 0");
-    }
-
-    // The stones of the n-th board on the screen, row after row: X black, O white, . empty.
-    public static string Board(int n = 0)
+    // The stones of the first board on the screen, row after row: X black, O white, . empty.
+    public static string Board()
     {
         string[] lines = Host.Show().Split('\n');
-        int at = Enumerable.Range(0, lines.Length).Where(i => lines[i].Contains("Board (")).ElementAt(n);
+        int at = Array.FindIndex(lines, l => l.Contains("Board ("));
         return string.Concat(lines.Skip(at + 1).Take(5).Select(l => l.Trim()));
     }
 
