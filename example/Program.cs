@@ -319,6 +319,20 @@ public static class Host
         return script;
     }
 
+    // The play panel, which the answer replaces: the board and the buttons under it.
+    static T PlayPanel<T, TButtons>(GameObject canvas) where T : MonoBehaviour, new() where TButtons : MonoBehaviour, new()
+    {
+        GameObject panel = Obj("Panel_Background", canvas);
+        T board = Board<T>(null, panel, panel);
+        TButtons buttons = panel.AddComponent<TButtons>();
+        foreach (string name in new[] { "Back", "Cancel", "Clear", "Answer" })
+        {
+            Set(buttons, "button_" + name, Btn(name, panel));
+        }
+        Set(buttons, "t_Time", Label("Time", panel, ""));
+        return board;
+    }
+
     // What every scene has: the Canvas, the music and the stone sound.
     static GameObject Canvas(GameObject bgm)
     {
@@ -417,15 +431,8 @@ public static class Host
         });
         SceneManager.Register("Play5_Scene", () =>
         {
-            // The play panel, which the answer replaces.
-            GameObject panel = Obj("Panel_Background", Canvas(bgm));
-            Board<SinglePlay5>(null, panel, panel).text_Level = Label("Text_Level", panel, "");
-            SingleButton play = panel.AddComponent<SingleButton>();
-            play.button_Back = Btn("Back", panel);
-            play.button_Cancel = Btn("Cancel", panel);
-            play.button_Clear = Btn("Clear", panel);
-            play.button_Answer = Btn("Answer", panel);
-            play.t_Time = Label("Time", panel, "");
+            SinglePlay5 play = PlayPanel<SinglePlay5, SingleButton>(Canvas(bgm));
+            play.text_Level = Label("Text_Level", play.transform.parent.gameObject, "");
         });
         SceneManager.Register("InitPosition", () =>
         {
@@ -463,14 +470,7 @@ public static class Host
         });
         SceneManager.Register("CustomizePlay5", () =>
         {
-            GameObject panel = Obj("Panel_Background", Canvas(bgm));
-            Board<CustomizePlay5>(null, panel, panel).gameObject.AddComponent<BmobUnity>();
-            CustomizeButton play = panel.AddComponent<CustomizeButton>();
-            play.button_Back = Btn("Back", panel);
-            play.button_Cancel = Btn("Cancel", panel);
-            play.button_Clear = Btn("Clear", panel);
-            play.button_Answer = Btn("Answer", panel);
-            play.t_Time = Label("Time", panel, "");
+            PlayPanel<CustomizePlay5, CustomizeButton>(Canvas(bgm)).gameObject.AddComponent<BmobUnity>();
         });
     }
 }
