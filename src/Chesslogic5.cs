@@ -422,24 +422,22 @@ public class  Chesslogic5 {
 		countQi();//每走一步（删除一子）都必须重新计算气数
 	}
 	/// <summary>
-	/// Marks empty points as visited so the walks only cover stones, then reports true if any group
-	/// has zero liberties.
+	/// Walks from each stone with fresh marks (empty points marked visited, so the walks only cover
+	/// stones), then reports true if any group has zero liberties.
 	/// </summary>
 	public static bool hasDeath(){//判断是否剩下无气死子
-		//先记录剩下子的位置
-		for(int i=0; i<5 ;i++)
-			for(int j=0; j<5 ;j++)
-				if(i_Chess[i,j] == -1)
-					i_QiPath[i,j] = 1;
-				else
-					i_QiPath[i,j] = 0;
-		//再统一计算剩下子的气数，所有子均有气则不含有无气棋子，否则含有无气棋子
-		for(int i=0; i<5 ;i++)
-			for(int j=0; j<5 ;j++){
-				if(i_QiPath[i,j] == 0)
-					if(recursionTiZi(i,j) == 0)
-						return true;
-			}
+		for(int k=0; k<25 ;k++){
+			//先记录剩下子的位置（每次计算前重新记录）
+			for(int i=0; i<5 ;i++)
+				for(int j=0; j<5 ;j++)
+					if(i_Chess[i,j] == -1)
+						i_QiPath[i,j] = 1;
+					else
+						i_QiPath[i,j] = 0;
+			//再计算该子所在块的气数，所有子均有气则不含有无气棋子，否则含有无气棋子
+			if(i_QiPath[k/5,k%5] == 0 && recursionTiZi(k/5,k%5) == 0)
+				return true;
+		}
 		return false;
 	}
 	/// <summary>

@@ -77,6 +77,32 @@ public class CustomTests
     }
 
     [Fact]
+    public void OffAndroidTheClearedIdsAreReadFromAndAddedToStreamingAssets()
+    {
+        BmobStore.tables.Clear();
+        Level("Other", "Bo", 0);
+        Dictionary<string, object> row = Level("Duo", "Ann", 0);
+        string assets = Application.streamingAssetsPath;
+        Application.streamingAssetsPath = Directory.CreateTempSubdirectory("assets").FullName;
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "CustomizeLevel.xml"), $"<CustomizeLevel><ObjectId>{row["objectId"]}</ObjectId></CustomizeLevel>");
+        try
+        {
+            Game.Start(("Unlock", 51));
+            Application.platform = RuntimePlatform.LinuxPlayer;
+            Game.Do("click Go", "click Switch");
+            Assert.EndsWith("Duo | Ann | 0 | 0%\" (green)", Rows()[1]);
+            Assert.DoesNotContain("green", Rows()[0]);
+            Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "CustomizeLevel.xml")));
+            Game.Do("click Other", "drop 12", "drop 13", "click Back");
+            Assert.EndsWith("(green)", Rows()[0]);
+        }
+        finally
+        {
+            Application.streamingAssetsPath = assets;
+        }
+    }
+
+    [Fact]
     public void PlayingACustomLevelCountsPlaysAndSuccessesAndMarksItCleared()
     {
         BmobStore.tables.Clear();

@@ -41,6 +41,9 @@ public class EditorTests
         Assert.Equal("Start_Scene", Application.loadedLevelName);
 
         Game.Start(("Unlock", 51));
+        Game.Do("click Edit", "drop 0", "drop 1", "click White", "drop 2", "drop 6", "click Continue");
+        Assert.Equal("MakeResult", Application.loadedLevelName);
+        Game.Start(("Unlock", 51));
         Game.Do("click Edit", "click White", "drop 1", "drop 5", "click Black", "drop 0", "click Continue");
         Assert.Equal("存在死子", Game.Text("Text_Tips"));
         Assert.Equal("InitPosition", Application.loadedLevelName);
@@ -78,7 +81,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void MadeAnswerRecordsNeitherARefusedSuicideNorAnUndoneKo()
+    public void MadeAnswerCapturesAGroupAndRecordsNeitherARefusedSuicideNorAnUndoneKo()
     {
         Game.Start(("isDeleteAd", "Yes"));
         Game.Do("click Edit", "click White", "drop 0", "drop 2", "drop 6", "drop 19", "drop 23", "click Black", "drop 5", "click Continue");
@@ -92,6 +95,12 @@ public class EditorTests
         Game.Do("click Cancel");
         Assert.Equal("O.O..XO............O...O.", Game.Board());
         Assert.True(Chesslogic5.b_BlackOrWhite);
+
+        Game.Start(("isDeleteAd", "Yes"));
+        Game.Do("click Edit", "click White", "drop 0", "drop 1", "click Black", "drop 2", "drop 6", "click Continue", "drop 5");
+        Assert.Equal("..X..XX..................", Game.Board());
+        Game.Do("click Cancel");
+        Assert.Equal("OOX...X..................", Game.Board());
     }
 
     [Fact]
