@@ -165,7 +165,7 @@ public class CustomizeButton : MonoBehaviour
     void showTime()
     {
         // The timer is not updated while the answer panel is open.
-        if (!GameObject.Find("prefab_Answer(Clone)"))
+        if (!GameObject.Find("prefab_CustomizeAnswer(Clone)"))
         {
             if (PlayerPrefs.GetString("isDeleteAd") != "Yes")
             {
