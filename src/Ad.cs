@@ -4,11 +4,23 @@ using UnityEngine;
 public class Ad : MonoBehaviour
 {
     /// <summary>
-    /// Static fields fetch the Android activity when the class is first used, and the calls below
-    /// go to that activity.
+    /// The Android activity is fetched when a call below first goes to it, so the platform checks
+    /// keep other platforms from needing it; the calls below go to that activity.
     /// </summary>
-    static AndroidJavaClass mAndroidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-    static AndroidJavaObject mAndroidJavaObject = mAndroidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
+    static AndroidJavaClass mAndroidJavaClass;
+    static AndroidJavaObject mActivity;
+    static AndroidJavaObject mAndroidJavaObject
+    {
+        get
+        {
+            if (mActivity == null)
+            {
+                mAndroidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                mActivity = mAndroidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
+            }
+            return mActivity;
+        }
+    }
 	
 	// Use this for initialization
 	void Start () {

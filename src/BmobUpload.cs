@@ -70,10 +70,8 @@ public class BmobUpload : MonoBehaviour
     void uploadNew()
     {
         CustomizeLevel p = new CustomizeLevel();
-        // Reads the child Text label rather than InputField.text. The label shows what is
-        // rendered, so okSubmit's empty check and the upload both follow it.
-        p.level_Name = inputfield_LevelName.transform.FindChild("Text").GetComponent<Text>().text;
-        p.author_Name = inputfield_AuthorName.transform.FindChild("Text").GetComponent<Text>().text;
+        p.level_Name = inputfield_LevelName.text;
+        p.author_Name = inputfield_AuthorName.text;
 
         List<int> i_PositionList = new List<int>();
         // Always 25 cells, one per square of the 5x5 board. -1 is empty, 0 black, 1 white, as set
@@ -177,7 +175,7 @@ public class BmobUpload : MonoBehaviour
             return;
         }
         // The author is saved before the upload starts, so it persists even when the upload fails.
-        PlayerPrefs.SetString("AuthorName", inputfield_AuthorName.transform.FindChild("Text").GetComponent<Text>().text);
+        PlayerPrefs.SetString("AuthorName", inputfield_AuthorName.text);
         uploadNew();
     }
 }

@@ -66,7 +66,8 @@ public class CreateButton : MonoBehaviour
         else
         {
             // The tip is parented to the scene's "Canvas" and destroyed after one second. A second
-            // tip within that second replaces go_Tips, leaving the first one on screen.
+            // tip within that second first removes the one still shown.
+            Destroy(go_Tips);
             go_Tips = Instantiate(Resources.Load("UI/prefab_TipText", typeof(GameObject))) as GameObject;
             go_Tips.transform.SetParent(GameObject.Find("Canvas").transform, false);
             go_Tips.transform.localPosition = Vector3.zero;
@@ -107,6 +108,7 @@ public class CreateButton : MonoBehaviour
         }
         else
         {
+            Destroy(go_Tips);
             go_Tips = Instantiate(Resources.Load("UI/prefab_TipText", typeof(GameObject))) as GameObject;
             go_Tips.transform.SetParent(GameObject.Find("Canvas").transform, false);
             go_Tips.transform.localPosition = Vector3.zero;

@@ -87,7 +87,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         exist = false;
         foreach (GameObject go in go_Position)
         {
-            if (eventData.pointerCurrentRaycast.gameObject.name.Equals(go.name))//鼠标当前射向的当前鼠标停留的对象的名字等于标尺下的一个物体的名字
+            if (down && eventData.pointerCurrentRaycast.gameObject != null && eventData.pointerCurrentRaycast.gameObject.name.Equals(go.name))//鼠标当前射向的当前鼠标停留的对象的名字等于标尺下的一个物体的名字
             {
                 // Reparenting with worldPositionStays false keeps the preview's local offset, so
                 // it snaps into the hovered cell.
@@ -481,7 +481,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                     print("修改失败, 失败原因为： " + exception2.Message);
                     return;
                 }
-                print("修改成功, @" + resp.updatedAt);
+                print("修改成功, @" + resp2.updatedAt);
             });
         });
     }

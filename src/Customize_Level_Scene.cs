@@ -94,6 +94,7 @@ public class Customize_Level_Scene : MonoBehaviour
             if (exception != null)
             {
                 print("查询失败, 失败原因为： " + exception.Message);
+                hideAnimator();
                 return;
             }
             List<CustomizeLevel> list = resp.results;
@@ -117,6 +118,7 @@ public class Customize_Level_Scene : MonoBehaviour
             if (exception != null)
             {
                 print("查询失败, 失败原因为： " + exception.Message);
+                hideAnimator();
                 return;
             }
             List<CustomizeLevel> list = resp.results;
@@ -148,6 +150,7 @@ public class Customize_Level_Scene : MonoBehaviour
             if (exception != null)
             {
                 print("查询失败, 失败原因为： " + exception.Message);
+                hideAnimator();
                 return;
             }
             List<CustomizeLevel> list = resp.results;
@@ -165,11 +168,13 @@ public class Customize_Level_Scene : MonoBehaviour
     private void useCloudCode()
     {
         // Runs the "sortHot" cloud function before listing; on failure nothing is fetched and the
-        // loading animation stays up.
+        // loading animation is hidden.
         Bmob.Endpoint<CustomizeLevel>("sortHot", (resp, exception) =>
         {
             if (exception != null)
             {
+                print("调用失败, 失败原因为： " + exception.Message);
+                hideAnimator();
                 return;
             }
             searchFirst();
@@ -277,9 +282,9 @@ public class Customize_Level_Scene : MonoBehaviour
     private void searchName()
     {
         clearInfo();//清除之前的数据。
+        hideAnimator();//隐藏之前的动画。
         showAnimator();//显示动画。
-        // Reads the input's displayed Text child, not InputField.text.
-        string s_SearchName = if_SearchInfo.transform.FindChild("Text").GetComponent<Text>().text;//获得作者名字。
+        string s_SearchName = if_SearchInfo.text;//获得作者名字。
         BmobQuery query = new BmobQuery();
         query.WhereEqualTo("author_Name", s_SearchName);
         query.OrderBy("order");
@@ -289,6 +294,7 @@ public class Customize_Level_Scene : MonoBehaviour
             if (exception != null)
             {
                 print("查询失败, 失败原因为： " + exception.Message);
+                hideAnimator();
                 return;
             }
             List<CustomizeLevel> list = resp.results;

@@ -142,11 +142,12 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
 
     public void OnDrag(PointerEventData eventData)
     {
-        // The preview only counts as over the board if the current drag position hits a square.
+        // The preview only counts as over the board if the current drag position hits a square
+        // and the press made a preview.
         exist = false;
         foreach (GameObject go_Position in go_Position)
         {
-            if (eventData.pointerCurrentRaycast.gameObject.name == go_Position.name)
+            if (down && eventData.pointerCurrentRaycast.gameObject != null && eventData.pointerCurrentRaycast.gameObject.name == go_Position.name)
             {
                 go_temp.transform.GetComponent<Image>().transform.SetParent(go_Position.transform, false);
                 exist = true;

@@ -277,7 +277,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
         exist = false;
         foreach (var item in go_Position)
         {
-            if (eventData.pointerCurrentRaycast.gameObject.name == item.name)
+            if (down && eventData.pointerCurrentRaycast.gameObject != null && eventData.pointerCurrentRaycast.gameObject.name == item.name)
             {
                 go_temp.transform.GetComponent<Image>().transform.SetParent(item.transform, false);
                 exist = true;

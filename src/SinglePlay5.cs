@@ -78,7 +78,7 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
         exist = false;
         foreach (GameObject one in go_Position)
         {
-            if (eventData.pointerCurrentRaycast.gameObject.name == one.name)
+            if (down && eventData.pointerCurrentRaycast.gameObject != null && eventData.pointerCurrentRaycast.gameObject.name == one.name)
             {
                 go_temp.transform.GetComponent<Image>().transform.SetParent(one.transform, false);
                 exist = true;

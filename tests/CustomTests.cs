@@ -74,6 +74,21 @@ public class CustomTests
         Assert.Equal("Level_Choose_Scene", Application.loadedLevelName);
         Game.Do("click Switch", "key Escape");
         Assert.Equal("Level_Choose_Scene", Application.loadedLevelName);
+
+        Application.LoadLevel("Customize_Level_Scene");
+        SceneManager.RunFrame(0f);
+        Game.Do("click Search");
+        Assert.False(Game.Has("prefab_Loading(Clone)"));
+        BmobStore.cloudCodeDown = true;
+        try
+        {
+            Game.Do("click Switch", "click Switch");
+            Assert.False(Game.Has("prefab_Loading(Clone)"));
+        }
+        finally
+        {
+            BmobStore.cloudCodeDown = false;
+        }
     }
 
     [Fact]

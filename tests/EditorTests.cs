@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using cn.bmob.json;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,6 +12,32 @@ public class EditorTests
     static bool On(string toggle)
     {
         return GameObject.Find(toggle).GetComponent<Toggle>().isOn;
+    }
+
+    // Presses on the board over one object, drags over another (null: where nothing is) and
+    // releases there.
+    static void Drag(GameObject press, GameObject over)
+    {
+        MonoBehaviour board = GameObject.Find("Board").GetComponent<MonoBehaviour>();
+        ((IPointerDownHandler)board).OnPointerDown(At(press));
+        ((IDragHandler)board).OnDrag(At(over));
+        ((IPointerUpHandler)board).OnPointerUp(At(over));
+    }
+
+    static PointerEventData At(GameObject hit)
+    {
+        PointerEventData data = new PointerEventData();
+        data.pointerCurrentRaycast.gameObject = hit;
+        return data;
+    }
+
+    // A press between the cells dragged onto cell 3, and a stone dragged off to where nothing is,
+    // place nothing.
+    static void DragsThatPlaceNothing()
+    {
+        Drag(GameObject.Find("Board"), GameObject.Find("Cell3"));
+        Drag(GameObject.Find("Cell0"), null);
+        Assert.Equal(new string('.', 25), Game.Board());
     }
 
     [Fact]
@@ -22,7 +49,9 @@ public class EditorTests
         Assert.Equal("Start_Scene", Application.loadedLevelName);
 
         Game.Start(("isDeleteAd", "Yes"));
-        Game.Do("click Edit", "drop 0", "click White", "drop 1", "drop 6");
+        Game.Do("click Edit");
+        DragsThatPlaceNothing();
+        Game.Do("drop 0", "click White", "drop 1", "drop 6");
         Assert.True(On("White") && !On("Black") && !On("Delete"));
         Assert.Equal("XO....O..................", Game.Board());
         Assert.Equal("1", Game.Text("BlackRowGoal0"));
@@ -52,6 +81,9 @@ public class EditorTests
     [Fact]
     public void MakingTheAnswerAlternatesFromBlackAndKeepsTheEditorsStones()
     {
+        Game.Start(("isDeleteAd", "Yes"));
+        Game.Do("click Edit", "click Continue");
+        DragsThatPlaceNothing();
         Game.Start(("isDeleteAd", "Yes"));
         Game.Do("click Edit", "drop 0", "click White", "drop 1", "click Continue");
         Assert.Equal("XO.......................", Game.Board());
@@ -115,7 +147,11 @@ public class EditorTests
         Assert.Equal(Color.red, GameObject.Find("AuthorName").transform.FindChild("Placeholder").GetComponent<Text>().color);
         Assert.Equal(rows, table.Count);
 
-        Game.Do("type AuthorName Ann", "click Submit");
+        Game.Do("type AuthorName Ann");
+        // A narrow field renders only the part of its text that fits.
+        GameObject.Find("LevelName").transform.FindChild("Text").GetComponent<Text>().text = "Cor";
+        GameObject.Find("AuthorName").transform.FindChild("Text").GetComponent<Text>().text = "An";
+        Game.Do("click Submit");
         Assert.Equal("Start_Scene", Application.loadedLevelName);
         Assert.Equal("Ann", PlayerPrefs.GetString("AuthorName"));
         Dictionary<string, object> row = table.Last();

@@ -8,6 +8,8 @@ namespace cn.bmob.json
     public static class BmobStore
     {
         public static readonly Dictionary<string, List<Dictionary<string, object>>> tables = new Dictionary<string, List<Dictionary<string, object>>>();
+        // For tests alone: the cloud functions fail, as when the network is unavailable.
+        public static bool cloudCodeDown;
 
         public static List<Dictionary<string, object>> Table(string name)
         {

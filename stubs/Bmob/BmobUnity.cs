@@ -79,10 +79,11 @@ namespace cn.bmob.api
                 row == null ? new BmobException("object not found for " + objectId) : null));
         }
 
-        // Cloud code lives on the real server; here the function answers success and changes no row.
+        // Cloud code lives on the real server; here the function answers success, unless a test took
+        // it down, and changes no row.
         public void Endpoint<T>(string eMethod, BmobCallback<T> callback)
         {
-            Reply("endpoint " + eMethod, () => callback(default(T), null));
+            Reply("endpoint " + eMethod, () => callback(default(T), BmobStore.cloudCodeDown ? new BmobException("network unavailable") : null));
         }
     }
 }
