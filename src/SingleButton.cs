@@ -214,13 +214,13 @@ public class SingleButton : MonoBehaviour
                 TimeSpan now = new TimeSpan(nowTime.Ticks);
                 TimeSpan sub = last.Subtract(now);
 
-                // Despite the names, iSeconds holds whole minutes and iMinutes holds the remaining
-                // seconds. For 125 seconds left, the display reads "2 : 5".
-                int iSeconds = (int)(sub.TotalSeconds/60);
-                int iMinutes = (int)(sub.TotalSeconds%60);
+                // Whole minutes, then the remaining seconds. For 125 seconds left, the display
+                // reads "2 : 5".
+                int iMinutes = (int)(sub.TotalSeconds/60);
+                int iSeconds = (int)(sub.TotalSeconds%60);
 
  
-                t_Time.text = iSeconds.ToString() + " : " + iMinutes.ToString();
+                t_Time.text = iMinutes.ToString() + " : " + iSeconds.ToString();
                 button_Answer.interactable = false;
 
                 // Once the stored time has passed, the text clears and the button is enabled again
