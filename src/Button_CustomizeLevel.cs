@@ -20,10 +20,10 @@ public class Button_CustomizeLevel : MonoBehaviour,IPointerClickHandler {
     public void OnPointerClick(PointerEventData eventData) {
         // The displayed number is 1-based and the stored index is 0-based. For example, label "3"
         // is saved as 2 and is read by CustomizePlay5.Start.
-        int a = int.Parse(text_Num.text)-1;
-        PlayerPrefs.SetInt("CustomizeLevel", a);
+        int i_Level = int.Parse(text_Num.text)-1;
+        PlayerPrefs.SetInt("CustomizeLevel", i_Level);
 
-        print(a);
+        print(i_Level);
         Application.LoadLevel("CustomizePlay5");
     }
 }

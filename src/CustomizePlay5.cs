@@ -21,7 +21,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     /// Per-cell occupancy: -1 is empty, 0 is occupied by a stone of either colour; index is
     /// row*5+col over the 25 cells.
     /// </summary>
-    private static int[] a = new int[25];
+    private static int[] i_PositionState = new int[25];
     private static int i_Level;
     private static GameObject[] go_Chess = new GameObject[25];
     public static GameObject[] down_Position = new GameObject[25];
@@ -153,7 +153,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     {
         for (int i = 0; i < 25; i++)
         {
-            a[i] = -1;
+            i_PositionState[i] = -1;
             // initPosition value 0 seeds a black stone, 1 a white one, and any other value leaves
             // the cell empty; seeded cells are marked 0 so the player cannot play on them.
             if (Customize_Level_Scene.l_Info[i_Level].initPosition[i] == 0)
@@ -164,7 +164,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                 go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                 go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
 
-                a[i] = 0;
+                i_PositionState[i] = 0;
             }
             else if (Customize_Level_Scene.l_Info[i_Level].initPosition[i] == 1)
             {
@@ -174,7 +174,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                 go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                 go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
 
-                a[i] = 0;
+                i_PositionState[i] = 0;
             }
         }
         for (int i = 0; i < 5; i++)
@@ -234,7 +234,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
                     // A drop on an occupied cell only destroys the preview and changes nothing
                     // else.
-                    if (a[i] == -1)
+                    if (i_PositionState[i] == -1)
                     {
                         if (Chesslogic5.putBlackOrWhite())
                         {
@@ -248,7 +248,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                             go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                             go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
                         }
-                        a[i] = 0;
+                        i_PositionState[i] = 0;
                         print("OK");
                         // The stone is drawn first and then validated; when checkTiZi is false and
                         // isNoHand is true the move is undone through putChessFailed and upChess.
@@ -286,7 +286,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     public static void upChess(int temp_Position)
     {
         GameObject.Destroy(go_Chess[temp_Position]);
-        a[temp_Position] = -1;
+        i_PositionState[temp_Position] = -1;
     }
     /// <summary>
     /// Static so Chesslogic5 can restore stones on the board, for example after captures or undo.
@@ -306,7 +306,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.SetParent(down_Position[temp_Position].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
         }
-        a[temp_Position] = 0;
+        i_PositionState[temp_Position] = 0;
     }
 
     /// <summary>
@@ -410,12 +410,11 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     private void updateChange()
     {
-        // This local a shadows the static board array a inside this method.
-        int a = Chesslogic5.i_Black, b = Chesslogic5.i_White;//只是为了减少访问次数
+        int i_Black = Chesslogic5.i_Black, i_White = Chesslogic5.i_White;//只是为了减少访问次数
 
         // The counters are -1 after a finished game, so this block and the end check below stop
         // running until the level is reloaded.
-        if (a >= 0 || b >= 0)
+        if (i_Black >= 0 || i_White >= 0)
         {
             if (Chesslogic5.b_BlackOrWhite)
             {
@@ -427,13 +426,13 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                 button_Black.interactable = true;
                 button_White.interactable = false;
             }
-            button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = a.ToString();
-            button_White.transform.FindChild("Text_White").GetComponent<Text>().text = b.ToString();
+            button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = i_Black.ToString();
+            button_White.transform.FindChild("Text_White").GetComponent<Text>().text = i_White.ToString();
 
             checkResult();
         }
 
-        if (a == 0 && b == 0)
+        if (i_Black == 0 && i_White == 0)
         {
             button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = "0";
             button_White.transform.FindChild("Text_White").GetComponent<Text>().text = "0";

@@ -24,7 +24,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
     /// Per-square occupancy, -1 empty and 0 filled. It is static, so it survives scene reloads for
     /// the "continue" path.
     /// </summary>
-    static int[] a = new int[25];
+    static int[] i_PositionState = new int[25];
     static GameObject[] go_Chess = new GameObject[25];
     public GameObject[] go_Position = new GameObject[25];
     public GameObject go_Delete, go_Black, go_White;
@@ -45,7 +45,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
             for (int i = 0; i < 25; i++)
             {
                 //都不拥有棋子
-                a[i] = -1;
+                i_PositionState[i] = -1;
             }
             initDate();
         }
@@ -56,7 +56,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
             {
                 // Only squares still marked occupied are rebuilt. The stored colour picks the
                 // prefab and tells Chesslogic5 which side owns the square.
-                if (a[i] == 0)
+                if (i_PositionState[i] == 0)
                 {
                     if (CreateDate.i_InitPosition[i] == 0)
                     {
@@ -182,10 +182,10 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
             {
                 if (eventData.pointerCurrentRaycast.gameObject.name == go_Position.name)
                 {
-                    if (a[i] == 0)
+                    if (i_PositionState[i] == 0)
                     {
                         Destroy(go_Chess[i]);
-                        a[i] = -1;
+                        i_PositionState[i] = -1;
                         Chesslogic5.deleteChess(i);
                         CreateDate.i_InitPosition[i] = -1;
                         showGoal();
@@ -211,7 +211,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
                 {
                     // Occupied squares are ignored, so a stone is never stacked and must be
                     // deleted first.
-                    if (a[i] == -1)
+                    if (i_PositionState[i] == -1)
                     {
                         if (i_State == 0)
                         {
@@ -232,7 +232,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
                         // The goal counts are refreshed after Chesslogic5.initPosition has
                         // recorded the new stone.
                         showGoal();
-                        a[i] = 0;
+                        i_PositionState[i] = 0;
                         Audio audio = new Audio();
                         audio.ChessPlay();
                         audio = null;

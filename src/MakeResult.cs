@@ -81,7 +81,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
         {
             // Square state: -1 means empty and 0 means occupied. Values in i_InitPosition: 0 is
             // black, 1 is white, anything else leaves the square empty.
-            a[i] = -1;
+            i_PositionState[i] = -1;
 
             if (CreateDate.i_InitPosition[i] == 0)
             {
@@ -91,7 +91,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
                 go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);
                 go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                 Chesslogic5.initPosition(true, i);
-                a[i] = 0;
+                i_PositionState[i] = 0;
             }
             else if (CreateDate.i_InitPosition[i] == 1)
             {
@@ -99,7 +99,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
                 go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);
                 go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                 Chesslogic5.initPosition(false, i);
-                a[i] = 0;
+                i_PositionState[i] = 0;
             }
         }
     }
@@ -135,7 +135,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
 
                     // Only empty squares accept a stone. Releasing over an occupied square places
                     // nothing.
-                    if (a[i] == -1)
+                    if (i_PositionState[i] == -1)
                     {
                         print("1");
                         if (Chesslogic5.putBlackOrWhite())
@@ -152,7 +152,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
                             go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                         }
 
-                        a[i] = 0;
+                        i_PositionState[i] = 0;
                         print("OK");
                         // The board logic is updated only after the stone object exists, because
                         // upChess below destroys that object.
@@ -190,7 +190,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
         // caller.
         Destroy(go_Chess[temp_Position]);
 
-        a[temp_Position] = -1;
+        i_PositionState[temp_Position] = -1;
 
     }
 
@@ -211,7 +211,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
         }
 
-        a[temp_Position] = 0;
+        i_PositionState[temp_Position] = 0;
     }
 
     // 修改目标次数信息CreateDate脚本变量
@@ -232,7 +232,7 @@ public class MakeResult : MonoBehaviour, IPointerDownHandler,IPointerUpHandler,I
     }
 
     static GameObject[] go_Chess = new GameObject[25];
-    static int[] a = new int[25];
+    static int[] i_PositionState = new int[25];
 
     // 拖放式走子
     static bool exist = false;

@@ -436,10 +436,10 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
     //real time update
     void updateChange()
     {
-        int i = Chesslogic5.i_Black;
-        int j = Chesslogic5.i_White;
+        int i_Black = Chesslogic5.i_Black;
+        int i_White = Chesslogic5.i_White;
         // The stone counts become -1 once the result is shown, which stops any further refreshing.
-        if (i >= 0 || j >= 0)
+        if (i_Black >= 0 || i_White >= 0)
         {
             if (Chesslogic5.b_BlackOrWhite)//if it is black first
             {
@@ -453,13 +453,13 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
             }
 
             //play tell the chess number
-            button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = i.ToString();
-            button_White.transform.FindChild("Text_White").GetComponent<Text>().text = j.ToString();
+            button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = i_Black.ToString();
+            button_White.transform.FindChild("Text_White").GetComponent<Text>().text = i_White.ToString();
             //check the result
             checkResult();
         }
         //game over and show answer
-        if (i == 0 && j == 0)
+        if (i_Black == 0 && i_White == 0)
         {
             button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = "0";
             button_White.transform.FindChild("Text_White").GetComponent<Text>().text = "0";
