@@ -113,11 +113,11 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
         // it.
         if (down == false)
         {
-            foreach (GameObject go_Position in go_Position)
+            foreach (GameObject item in go_Position)
             {
                 // Squares are matched by GameObject name, so every entry in go_Position needs a
                 // unique name.
-                if (eventData.pointerCurrentRaycast.gameObject.name == go_Position.name)
+                if (eventData.pointerCurrentRaycast.gameObject.name == item.name)
                 {
                     if (i_State == -1)
                     {
@@ -131,7 +131,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
                     {
                         go_temp = Instantiate(go_White, transform.position, transform.rotation);
                     }
-                    go_temp.transform.GetComponent<Image>().transform.SetParent(go_Position.transform, false);
+                    go_temp.transform.GetComponent<Image>().transform.SetParent(item.transform, false);
                     go_temp.transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                     exist = true;
                     down = true;
@@ -145,11 +145,11 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
         // The preview only counts as over the board if the current drag position hits a square
         // and the press made a preview.
         exist = false;
-        foreach (GameObject go_Position in go_Position)
+        foreach (GameObject item in go_Position)
         {
-            if (down && eventData.pointerCurrentRaycast.gameObject != null && eventData.pointerCurrentRaycast.gameObject.name == go_Position.name)
+            if (down && eventData.pointerCurrentRaycast.gameObject != null && eventData.pointerCurrentRaycast.gameObject.name == item.name)
             {
-                go_temp.transform.GetComponent<Image>().transform.SetParent(go_Position.transform, false);
+                go_temp.transform.GetComponent<Image>().transform.SetParent(item.transform, false);
                 exist = true;
             }
         }
@@ -177,10 +177,10 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
         {
             // i follows the foreach, so go_Position must list squares in board index order 0 to
             // 24.
-            int i = 0; ;
-            foreach (GameObject go_Position in go_Position)
+            int i = 0;
+            foreach (GameObject item in go_Position)
             {
-                if (eventData.pointerCurrentRaycast.gameObject.name == go_Position.name)
+                if (eventData.pointerCurrentRaycast.gameObject.name == item.name)
                 {
                     if (i_PositionState[i] == 0)
                     {
@@ -204,10 +204,10 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
         Destroy(go_temp);
         if (exist)
         {
-            int i = 0; ;
-            foreach (GameObject go_Position in go_Position)
+            int i = 0;
+            foreach (GameObject item in go_Position)
             {
-                if (eventData.pointerCurrentRaycast.gameObject.name == go_Position.name)
+                if (eventData.pointerCurrentRaycast.gameObject.name == item.name)
                 {
                     // Occupied squares are ignored, so a stone is never stacked and must be
                     // deleted first.
@@ -216,7 +216,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
                         if (i_State == 0)
                         {
                             go_Chess[i] = Instantiate(go_Black, transform.position, transform.rotation);
-                            go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position.transform, false);
+                            go_Chess[i].transform.GetComponent<Image>().transform.SetParent(item.transform, false);
                             go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                             Chesslogic5.initPosition(true, i);
                             CreateDate.i_InitPosition[i] = 0;
@@ -224,7 +224,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
                         else
                         {
                             go_Chess[i] = Instantiate(go_White, transform.position, transform.rotation);
-                            go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position.transform, false);
+                            go_Chess[i].transform.GetComponent<Image>().transform.SetParent(item.transform, false);
                             go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                             Chesslogic5.initPosition(false, i);
                             CreateDate.i_InitPosition[i] = 1;

@@ -62,42 +62,42 @@ public class SingleAnswer5 : MonoBehaviour {
 	public void initAll(WWW www){
 		XmlDocument xml = new XmlDocument();
 		xml.LoadXml(www.text);
-		XmlNodeList T0 = xml.SelectSingleNode("Game").ChildNodes;
-		foreach(XmlElement p0 in T0){
+		XmlNodeList xnl = xml.SelectSingleNode("Game").ChildNodes;
+		foreach(XmlElement xe in xnl){
 			// Only the level whose Num attribute equals the chosen level is read; the default
 			// level is 1.
-			if(p0.GetAttribute("Num") == PlayerPrefs.GetInt("ChooseLevel",1).ToString()){
-				foreach(XmlElement p1 in p0){
-					if(p1.GetAttribute("attribute") == "init"){
-						foreach(XmlElement p2 in p1){
+			if(xe.GetAttribute("Num") == PlayerPrefs.GetInt("ChooseLevel",1).ToString()){
+				foreach(XmlElement item in xe){
+					if(item.GetAttribute("attribute") == "init"){
+						foreach(XmlElement item_one in item){
 							// Each entry's text is a flat board position 0..24; a non-numeric
 							// value throws here.
-							int temp = int.Parse(p2.InnerText.ToString());
-							if(p2.GetAttribute("go") == "black"){
-								Chesslogic5.initPosition(true,temp);
-								go_Chess[temp] = Instantiate(go_Black,transform.position,transform.rotation) as GameObject;
-								go_Chess[temp].transform.GetComponent<UnityEngine.UI.Image>().transform.SetParent(go_Position[temp].transform, false);
-								go_Chess[temp].transform.GetComponent<UnityEngine.UI.Image>().transform.localPosition = Vector3.zero;
+							int temp_num = int.Parse(item_one.InnerText.ToString());
+							if(item_one.GetAttribute("go") == "black"){
+								Chesslogic5.initPosition(true,temp_num);
+								go_Chess[temp_num] = Instantiate(go_Black,transform.position,transform.rotation) as GameObject;
+								go_Chess[temp_num].transform.GetComponent<UnityEngine.UI.Image>().transform.SetParent(go_Position[temp_num].transform, false);
+								go_Chess[temp_num].transform.GetComponent<UnityEngine.UI.Image>().transform.localPosition = Vector3.zero;
 							}
-							else if(p2.GetAttribute("go") == "white"){
-								Chesslogic5.initPosition(false,temp);
-								go_Chess[temp] = Instantiate(go_White,transform.position,transform.rotation) as GameObject;
-								go_Chess[temp].transform.GetComponent<UnityEngine.UI.Image>().transform.SetParent(go_Position[temp].transform, false);
-								go_Chess[temp].transform.GetComponent<UnityEngine.UI.Image>().transform.localPosition = Vector3.zero;
+							else if(item_one.GetAttribute("go") == "white"){
+								Chesslogic5.initPosition(false,temp_num);
+								go_Chess[temp_num] = Instantiate(go_White,transform.position,transform.rotation) as GameObject;
+								go_Chess[temp_num].transform.GetComponent<UnityEngine.UI.Image>().transform.SetParent(go_Position[temp_num].transform, false);
+								go_Chess[temp_num].transform.GetComponent<UnityEngine.UI.Image>().transform.localPosition = Vector3.zero;
 							}
 						}
 					}
-					if(p1.GetAttribute("attribute") == "answer"){
-						foreach(XmlElement p2 in p1){
-							if(p2.GetAttribute("go") == "black"){
+					if(item.GetAttribute("attribute") == "answer"){
+						foreach(XmlElement item_one in item){
+							if(item_one.GetAttribute("go") == "black"){
 								l_Chess.Add(true);
 							}
-							else if(p2.GetAttribute("go") == "white"){
+							else if(item_one.GetAttribute("go") == "white"){
 								l_Chess.Add(false);
 							}
 							// Position is added even when the colour is neither black nor white,
 							// so l_Chess and l_Position can fall out of step for such entries.
-							l_Position.Add(int.Parse(p2.InnerText.ToString()));
+							l_Position.Add(int.Parse(item_one.InnerText.ToString()));
 						}
 					}
 				}
