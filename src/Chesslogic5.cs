@@ -324,9 +324,7 @@ public class  Chesslogic5 {
 		if(isJieZheng())
 			cancelChess();
 		else{
-			Audio a = new Audio();
-			a.ChessPlay();
-			a = null;
+			new Audio().ChessPlay();
 		}
 	}
 	//自动撤回打劫（劫争）情况
@@ -348,8 +346,7 @@ public class  Chesslogic5 {
 				CustomizePlay5.upChess(temp_Position);
 			cancel_UpChess(temp_Position,temp_BlackOrWhite);
 
-			List<int> temp_List = new List<int>();
-			temp_List = list_RecordChess[list_RecordChess.Count-1].getTiZiPosition();
+			List<int> temp_List = list_RecordChess[list_RecordChess.Count-1].getTiZiPosition();
 			if(temp_List.Count > 0)
 				foreach(int i in temp_List){
 					if(i_Mode == 1)

@@ -88,7 +88,7 @@ public class CustomizeAnswer : MonoBehaviour
             l_Chess.Add(temp_Black);
 
             // 颜色交换
-            temp_Black = temp_Black ? false : true;
+            temp_Black = !temp_Black;
         }
     }
 
@@ -119,9 +119,7 @@ public class CustomizeAnswer : MonoBehaviour
         }
 
         // 下子声音
-        Audio audio_Chess = new Audio();
-        audio_Chess.ChessPlay();
-        audio_Chess = null;
+        new Audio().ChessPlay();
 
         // The repeat stops once the last step is played, so i_Step never indexes past the list.
         i_Step++;

@@ -25,15 +25,15 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     private static int i_Level;
     private static GameObject[] go_Chess = new GameObject[25];
     public static GameObject[] down_Position = new GameObject[25];
-    public UnityEngine.UI.Text[] text_BlackRowGoal = new UnityEngine.UI.Text[5];
-    public UnityEngine.UI.Text[] text_BlackColGoal = new UnityEngine.UI.Text[5];
-    public UnityEngine.UI.Text[] text_WhiteRowGoal = new UnityEngine.UI.Text[5];
-    public UnityEngine.UI.Text[] text_WhiteColGoal = new UnityEngine.UI.Text[5];
-    public UnityEngine.GameObject[] go_Position = new UnityEngine.GameObject[25];
-    public UnityEngine.UI.Button button_Black;
-    public UnityEngine.UI.Button button_White;
-    public UnityEngine.GameObject go_Black;
-    public UnityEngine.GameObject go_White;
+    public Text[] text_BlackRowGoal = new Text[5];
+    public Text[] text_BlackColGoal = new Text[5];
+    public Text[] text_WhiteRowGoal = new Text[5];
+    public Text[] text_WhiteColGoal = new Text[5];
+    public GameObject[] go_Position = new GameObject[25];
+    public Button button_Black;
+    public Button button_White;
+    public GameObject go_Black;
+    public GameObject go_White;
 
     private static GameObject go_temp;
     private static bool exist = false;
@@ -45,8 +45,8 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     private static BmobUnity Bmob;
 
-    public static UnityEngine.GameObject down_Black;
-    public static UnityEngine.GameObject down_White;
+    public static GameObject down_Black;
+    public static GameObject down_White;
     public const string TABLENAME = "customizeLevel";
     private string s_XMLPath;
 
@@ -62,13 +62,13 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                 {
                     if (Chesslogic5.b_BlackOrWhite)
                     {
-                        go_temp = GameObject.Instantiate(go_Black, transform.position, transform.rotation) as GameObject;
+                        go_temp = GameObject.Instantiate(go_Black, transform.position, transform.rotation);
                         go_temp.transform.GetComponent<Image>().transform.SetParent(go.transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                         go_temp.transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
                     }
                     else
                     {
-                        go_temp = GameObject.Instantiate(go_White, transform.position, transform.rotation) as GameObject;
+                        go_temp = GameObject.Instantiate(go_White, transform.position, transform.rotation);
                         go_temp.transform.GetComponent<Image>().transform.SetParent(go.transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                         go_temp.transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
                     }
@@ -123,8 +123,8 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
         // Templates kept for downChess, which is static and cannot reach the instance fields
         // go_Black and go_White.
-        down_Black = GameObject.Instantiate(go_Black, transform.position, transform.rotation) as GameObject;//获取自身坐标
-        down_White = GameObject.Instantiate(go_White, transform.position, transform.rotation) as GameObject;//获取自身坐标
+        down_Black = GameObject.Instantiate(go_Black, transform.position, transform.rotation);//获取自身坐标
+        down_White = GameObject.Instantiate(go_White, transform.position, transform.rotation);//获取自身坐标
         for (int i = 0; i < 25; i++)
         {
             // Static copy of the cell objects so the static downChess can parent stones.
@@ -160,7 +160,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             {
                 Chesslogic5.initPosition(true, i);
 
-                go_Chess[i] = GameObject.Instantiate(go_Black, transform.position, transform.rotation) as GameObject;//获取自身坐标
+                go_Chess[i] = GameObject.Instantiate(go_Black, transform.position, transform.rotation);//获取自身坐标
                 go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                 go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
 
@@ -170,7 +170,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             {
                 Chesslogic5.initPosition(false, i);
 
-                go_Chess[i] = GameObject.Instantiate(go_White, transform.position, transform.rotation) as GameObject;//获取自身坐标
+                go_Chess[i] = GameObject.Instantiate(go_White, transform.position, transform.rotation);//获取自身坐标
                 go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                 go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
 
@@ -197,12 +197,12 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         }
         // Stone budgets may arrive as non-int types from the level record; the ToString then Parse
         // round-trip normalises them and throws if they are not integral.
-        int iTemp0 = int.Parse((Customize_Level_Scene.l_Info[i_Level].blackChess).ToString());
-        int iTemp1 = int.Parse((Customize_Level_Scene.l_Info[i_Level].whiteChess).ToString());
-        Chesslogic5.i_Black = iTemp0;
-        button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = iTemp0.ToString();
-        Chesslogic5.i_White = iTemp1;
-        button_White.transform.FindChild("Text_White").GetComponent<Text>().text = iTemp1.ToString();
+        int i_BlackChess = int.Parse(Customize_Level_Scene.l_Info[i_Level].blackChess.ToString());
+        int i_WhiteChess = int.Parse(Customize_Level_Scene.l_Info[i_Level].whiteChess.ToString());
+        Chesslogic5.i_Black = i_BlackChess;
+        button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = i_BlackChess.ToString();
+        Chesslogic5.i_White = i_WhiteChess;
+        button_White.transform.FindChild("Text_White").GetComponent<Text>().text = i_WhiteChess.ToString();
         // The side with more stones moves first, and black wins a tie. For example, 3 black and 3
         // white means black starts.
         if (Chesslogic5.i_Black >= Chesslogic5.i_White)
@@ -238,13 +238,13 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                     {
                         if (Chesslogic5.putBlackOrWhite())
                         {
-                            go_Chess[i] = GameObject.Instantiate(go_Black, transform.position, transform.rotation) as GameObject;//获取自身坐标
+                            go_Chess[i] = GameObject.Instantiate(go_Black, transform.position, transform.rotation);//获取自身坐标
                             go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go.transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                             go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
                         }
                         else
                         {
-                            go_Chess[i] = GameObject.Instantiate(go_White, transform.position, transform.rotation) as GameObject;//获取自身坐标
+                            go_Chess[i] = GameObject.Instantiate(go_White, transform.position, transform.rotation);//获取自身坐标
                             go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
                             go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
                         }
@@ -296,13 +296,13 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     {
         if (temp_BlackOrWhite)
         {
-            go_Chess[temp_Position] = GameObject.Instantiate(down_Black) as GameObject;
+            go_Chess[temp_Position] = GameObject.Instantiate(down_Black);
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.SetParent(down_Position[temp_Position].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
         }
         else
         {
-            go_Chess[temp_Position] = GameObject.Instantiate(down_White) as GameObject;
+            go_Chess[temp_Position] = GameObject.Instantiate(down_White);
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.SetParent(down_Position[temp_Position].transform, false);//背景变为好友界面GrildLayoutGroup的一个子物体
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;//图片在好友背景内的坐标为0，0，0在对应其下的矩阵位置
         }
@@ -466,9 +466,8 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                 return;
             }
 
-            CustomizeLevel p = resp;
             // int.Parse of a null count throws inside the callback, and then no update is sent.
-            temp_StartCount = int.Parse(p.startCount.ToString());
+            temp_StartCount = int.Parse(resp.startCount.ToString());
             print(temp_StartCount);
 
             CustomizeLevel p2 = new CustomizeLevel();
@@ -505,8 +504,7 @@ public class CustomizePlay5 : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                 return;
             }
 
-            CustomizeLevel p = resp;
-            temp_SuccessCount = int.Parse(p.successCount.ToString());
+            temp_SuccessCount = int.Parse(resp.successCount.ToString());
 
             CustomizeLevel p2 = new CustomizeLevel();
             p2.successCount = temp_SuccessCount + 1;

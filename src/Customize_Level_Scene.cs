@@ -368,7 +368,7 @@ public class Customize_Level_Scene : MonoBehaviour
         foreach (System.Xml.XmlElement xe in nodelist)
         {
             //添加数据。
-            l_LevelObjectId.Add(xe.InnerText.ToString());
+            l_LevelObjectId.Add(xe.InnerText);
         }
         useCloudCode();
     }
@@ -384,7 +384,7 @@ public class Customize_Level_Scene : MonoBehaviour
         foreach (System.Xml.XmlElement xe in nodelist)
         {
             //添加数据。
-            l_LevelObjectId.Add(xe.InnerText.ToString());
+            l_LevelObjectId.Add(xe.InnerText);
         }
         useCloudCode();
     }

@@ -233,9 +233,7 @@ public class InitPosition : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,
                         // recorded the new stone.
                         showGoal();
                         i_PositionState[i] = 0;
-                        Audio audio = new Audio();
-                        audio.ChessPlay();
-                        audio = null;
+                        new Audio().ChessPlay();
                     }
                 }
                 i++;

@@ -72,16 +72,16 @@ public class SingleAnswer5 : MonoBehaviour {
 						foreach(XmlElement item_one in item){
 							// Each entry's text is a flat board position 0..24; a non-numeric
 							// value throws here.
-							int temp_num = int.Parse(item_one.InnerText.ToString());
+							int temp_num = int.Parse(item_one.InnerText);
 							if(item_one.GetAttribute("go") == "black"){
 								Chesslogic5.initPosition(true,temp_num);
-								go_Chess[temp_num] = Instantiate(go_Black,transform.position,transform.rotation) as GameObject;
+								go_Chess[temp_num] = Instantiate(go_Black,transform.position,transform.rotation);
 								go_Chess[temp_num].transform.GetComponent<UnityEngine.UI.Image>().transform.SetParent(go_Position[temp_num].transform, false);
 								go_Chess[temp_num].transform.GetComponent<UnityEngine.UI.Image>().transform.localPosition = Vector3.zero;
 							}
 							else if(item_one.GetAttribute("go") == "white"){
 								Chesslogic5.initPosition(false,temp_num);
-								go_Chess[temp_num] = Instantiate(go_White,transform.position,transform.rotation) as GameObject;
+								go_Chess[temp_num] = Instantiate(go_White,transform.position,transform.rotation);
 								go_Chess[temp_num].transform.GetComponent<UnityEngine.UI.Image>().transform.SetParent(go_Position[temp_num].transform, false);
 								go_Chess[temp_num].transform.GetComponent<UnityEngine.UI.Image>().transform.localPosition = Vector3.zero;
 							}
@@ -97,7 +97,7 @@ public class SingleAnswer5 : MonoBehaviour {
 							}
 							// Position is added even when the colour is neither black nor white,
 							// so l_Chess and l_Position can fall out of step for such entries.
-							l_Position.Add(int.Parse(item_one.InnerText.ToString()));
+							l_Position.Add(int.Parse(item_one.InnerText));
 						}
 					}
 				}
@@ -115,7 +115,7 @@ public class SingleAnswer5 : MonoBehaviour {
 			Chesslogic5.b_BlackOrWhite = true;
 			Chesslogic5.putChess(temp_Position);
 			Chesslogic5.checkTiZi(temp_Position);
-			go_Chess[temp_Position] = Instantiate(go_Black,transform.position,transform.rotation) as GameObject;
+			go_Chess[temp_Position] = Instantiate(go_Black,transform.position,transform.rotation);
 			go_Chess[temp_Position].transform.GetComponent<UnityEngine.UI.Image>().transform.SetParent(go_Position[temp_Position].transform, false);
 			go_Chess[temp_Position].transform.GetComponent<UnityEngine.UI.Image>().transform.localPosition = Vector3.zero;
 		}
@@ -123,13 +123,11 @@ public class SingleAnswer5 : MonoBehaviour {
 			Chesslogic5.b_BlackOrWhite = false;
 			Chesslogic5.putChess(temp_Position);
 			Chesslogic5.checkTiZi(temp_Position);
-			go_Chess[temp_Position] = Instantiate(go_White,transform.position,transform.rotation) as GameObject;
+			go_Chess[temp_Position] = Instantiate(go_White,transform.position,transform.rotation);
 			go_Chess[temp_Position].transform.GetComponent<UnityEngine.UI.Image>().transform.SetParent(go_Position[temp_Position].transform, false);
 			go_Chess[temp_Position].transform.GetComponent<UnityEngine.UI.Image>().transform.localPosition = Vector3.zero;
 		}
-		Audio a = new Audio();
-		a.ChessPlay();
-		a = null;
+		new Audio().ChessPlay();
 		i_Step++;
 		// Stops the repeating call after the last recorded move so i_Step never indexes past the
 		// lists.

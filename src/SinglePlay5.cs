@@ -56,11 +56,11 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
                     // The preview colour follows the side whose turn it is.
                     if (Chesslogic5.b_BlackOrWhite)
                     {
-                        go_temp = Instantiate(go_Black, transform.position, transform.rotation) as GameObject;
+                        go_temp = Instantiate(go_Black, transform.position, transform.rotation);
                     }
                     else
                     {
-                        go_temp = Instantiate(go_White, transform.position, transform.rotation) as GameObject;
+                        go_temp = Instantiate(go_White, transform.position, transform.rotation);
                     }
                     go_temp.transform.GetComponent<Image>().transform.SetParent(one.transform, false);
                     go_temp.transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
@@ -101,8 +101,8 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
 
         // These stay as templates for downChess, which is static and cannot use the instance
         // prefabs.
-        down_Black = Instantiate(go_Black, transform.position, transform.rotation) as GameObject;
-        down_White = Instantiate(go_White, transform.position, transform.rotation) as GameObject;
+        down_Black = Instantiate(go_Black, transform.position, transform.rotation);
+        down_White = Instantiate(go_White, transform.position, transform.rotation);
 
         for (int i = 0; i < 25; i++)
         {
@@ -170,18 +170,18 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
                         {
                             // The inner text is the cell index from 0 to 24. A value outside that
                             // range throws.
-                            int temp_num = int.Parse(item_one.InnerText.ToString());
+                            int temp_num = int.Parse(item_one.InnerText);
                             if (item_one.GetAttribute("go") == "black")
                             {
                                 Chesslogic5.initPosition(true, temp_num);
-                                go_Chess[temp_num] = Instantiate(go_Black, transform.position, transform.rotation) as GameObject;
+                                go_Chess[temp_num] = Instantiate(go_Black, transform.position, transform.rotation);
                                 go_Chess[temp_num].transform.GetComponent<Image>().transform.SetParent(go_Position[temp_num].transform, false);
                                 go_Chess[temp_num].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                             }
                             else if (item_one.GetAttribute("go") == "white")
                             {
                                 Chesslogic5.initPosition(false, temp_num);
-                                go_Chess[temp_num] = Instantiate(go_White, transform.position, transform.rotation) as GameObject;
+                                go_Chess[temp_num] = Instantiate(go_White, transform.position, transform.rotation);
                                 go_Chess[temp_num].transform.GetComponent<Image>().transform.SetParent(go_Position[temp_num].transform, false);
                                 go_Chess[temp_num].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                             }
@@ -197,27 +197,27 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
                             if (item_one.GetAttribute("go") == "black" && item_one.GetAttribute("rc") == "row")
                             {
                                 // The "num" attribute is a row or column index from 0 to 4.
-                                temp_num = int.Parse(item_one.GetAttribute("num").ToString());
-                                Chesslogic5.i_BlackRowGoal[temp_num] = int.Parse(item_one.InnerText.ToString());
-                                text_BlackRowGoal[temp_num].text = item_one.InnerText.ToString();
+                                temp_num = int.Parse(item_one.GetAttribute("num"));
+                                Chesslogic5.i_BlackRowGoal[temp_num] = int.Parse(item_one.InnerText);
+                                text_BlackRowGoal[temp_num].text = item_one.InnerText;
                             }
                             else if (item_one.GetAttribute("go") == "black" && item_one.GetAttribute("rc") == "col")
                             {
-                                temp_num = int.Parse(item_one.GetAttribute("num").ToString());
-                                Chesslogic5.i_BlackColGoal[temp_num] = int.Parse(item_one.InnerText.ToString());
-                                text_BlackColGoal[temp_num].text = item_one.InnerText.ToString();
+                                temp_num = int.Parse(item_one.GetAttribute("num"));
+                                Chesslogic5.i_BlackColGoal[temp_num] = int.Parse(item_one.InnerText);
+                                text_BlackColGoal[temp_num].text = item_one.InnerText;
                             }
                             else if (item_one.GetAttribute("go") == "white" && item_one.GetAttribute("rc") == "row")
                             {
-                                temp_num = int.Parse(item_one.GetAttribute("num").ToString());
-                                Chesslogic5.i_WhiteRowGoal[temp_num] = int.Parse(item_one.InnerText.ToString());
-                                text_WhiteRowGoal[temp_num].text = item_one.InnerText.ToString();
+                                temp_num = int.Parse(item_one.GetAttribute("num"));
+                                Chesslogic5.i_WhiteRowGoal[temp_num] = int.Parse(item_one.InnerText);
+                                text_WhiteRowGoal[temp_num].text = item_one.InnerText;
                             }
                             else if (item_one.GetAttribute("go") == "white" && item_one.GetAttribute("rc") == "col")
                             {
-                                temp_num = int.Parse(item_one.GetAttribute("num").ToString());
-                                Chesslogic5.i_WhiteColGoal[temp_num] = int.Parse(item_one.InnerText.ToString());
-                                text_WhiteColGoal[temp_num].text = item_one.InnerText.ToString();
+                                temp_num = int.Parse(item_one.GetAttribute("num"));
+                                Chesslogic5.i_WhiteColGoal[temp_num] = int.Parse(item_one.InnerText);
+                                text_WhiteColGoal[temp_num].text = item_one.InnerText;
                             }
                         }
                     }
@@ -228,12 +228,12 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
                         {
                             if (item_one.GetAttribute("chess") == "black")//black
                             {
-                                Chesslogic5.i_Black = int.Parse(item_one.InnerText.ToString());
+                                Chesslogic5.i_Black = int.Parse(item_one.InnerText);
                                 button_Black.transform.FindChild("Text_Black").GetComponent<Text>().text = Chesslogic5.i_Black.ToString();
                             }
                             else
                             {
-                                Chesslogic5.i_White = int.Parse(item_one.InnerText.ToString());
+                                Chesslogic5.i_White = int.Parse(item_one.InnerText);
                                 button_White.transform.FindChild("Text_White").GetComponent<Text>().text = Chesslogic5.i_White.ToString();
                             }
                         }
@@ -270,13 +270,13 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
                     {
                         if (Chesslogic5.putBlackOrWhite())//return if is black first
                         {
-                            go_Chess[i] = Instantiate(go_Black, transform.position, transform.rotation) as GameObject;
+                            go_Chess[i] = Instantiate(go_Black, transform.position, transform.rotation);
                             go_Chess[i].transform.GetComponent<Image>().transform.SetParent(one.transform, false);
                             go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                         }
                         else
                         {
-                            go_Chess[i] = Instantiate(go_White, transform.position, transform.rotation) as GameObject;
+                            go_Chess[i] = Instantiate(go_White, transform.position, transform.rotation);
                             go_Chess[i].transform.GetComponent<Image>().transform.SetParent(go_Position[i].transform, false);
                             go_Chess[i].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
                         }
@@ -332,13 +332,13 @@ public class SinglePlay5 : MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
     {
         if (temp_BlackOrWhite)
         {
-            go_Chess[temp_Position] = Instantiate(down_Black) as GameObject;
+            go_Chess[temp_Position] = Instantiate(down_Black);
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.SetParent(down_Position[temp_Position].transform, false);
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
         }
         else
         {
-            go_Chess[temp_Position] = Instantiate(down_White) as GameObject;
+            go_Chess[temp_Position] = Instantiate(down_White);
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.SetParent(down_Position[temp_Position].transform, false);
             go_Chess[temp_Position].transform.GetComponent<Image>().transform.localPosition = Vector3.zero;
         }
