@@ -34,8 +34,8 @@ public class  Chesslogic5 {
 	public static List<int> list_TempTiZi = new List<int>();//临时记录一颗子产生的所有提子（一颗子产生一个含自身位置的该List的赋值新对象）
 
 	/// <summary>
-	/// Selects which screen's upChess/downChess is called when stones are removed or restored; 2 is
-	/// this replay screen.
+	/// Selects which screen's upChess/downChess is called when stones are removed or restored: 1
+	/// SinglePlay5, 2 SingleAnswer5, 3 MakeResult, 4 CustomizePlay5, 5 CustomizeAnswer.
 	/// </summary>
 	public static int i_Mode;
 	public static int i_Black;

@@ -1,4 +1,4 @@
-// J13 to J15: the players' levels in the cloud, playing one and its answer.
+// The players' levels in the cloud, playing one and its answer.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// J10 to J12: the level editor, making the answer and uploading the level; then the rules they rest on.
+// The level editor, making the answer and uploading the level; then the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
 using cn.bmob.json;

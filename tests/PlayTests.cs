@@ -1,4 +1,4 @@
-// J7 to J9: playing a built-in level, its buttons and its answer; then the rules they rest on.
+// Playing a built-in level, its buttons and its answer; then the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J1 to J6: launch, sound, how to play, support, exit and the level chooser.
+// Launch, sound, how to play, support, exit and the level chooser.
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
